@@ -1,0 +1,104 @@
+using System;
+using System.Threading.Tasks;
+
+namespace com.galnotia.sw.core.system.io
+{
+    /// <summary>
+    /// Stores one object of type T as a serialized file through File and reads it back, returning
+    /// false or default(T) instead of throwing.
+    /// </summary>
+    public class Entity : BaseClass
+    {
+        #region Constructors
+
+        public Entity()
+        {
+            try { }
+            catch (Exception ex) { }
+            finally { }
+        }
+
+
+
+        #endregion
+        #region Methods
+
+        /// <summary>
+        /// With no FileName, the name is the lower-cased full name of the type plus ".ajson". For
+        /// example, My.Ns.Cfg is saved as "my.ns.cfg.ajson", so all unnamed records of one type
+        /// share a single file. FileExtension is given without its dot.
+        /// </summary>
+        public static bool Write<T>(T Entity, String FileName = "", String Path = "", String FileExtension = "")
+        {
+            try
+            {
+                if (Entity == null)
+                    throw new System.Exception("No Entity was supplied");
+
+                return String.IsNullOrEmpty(FileName) ? File.Write(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path) :
+                    File.Write(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path);
+            }
+            catch (System.Exception ex)
+            {
+                return false;
+            }
+            finally { }
+        }
+
+        public static async Task<bool> WriteAsync<T>(T Entity, String FileName = "", String Path = "", String FileExtension = "")
+        {
+            try
+            {
+                if (Entity == null)
+                    throw new System.Exception("No Entity was supplied");
+
+                return String.IsNullOrEmpty(FileName) ? await File.WriteAsync(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path) :
+                    await File.WriteAsync(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path);
+            }
+            catch (System.Exception ex)
+            {
+                return false;
+            }
+            finally { }
+        }
+
+        /// <summary>
+        /// Any failure, whether the file is missing or the content is bad, returns default(T),
+        /// which for a value type is indistinguishable from a stored default.
+        /// </summary>
+        public static T Read<T>(String FileName = "", String Path = "", String FileExtension = "")
+        {
+            try
+            {
+                return String.IsNullOrEmpty(FileName) ? BaseClass.Deserialize<T>(File.Read(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path)) :
+                    BaseClass.Deserialize<T>(File.Read(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path));
+            }
+            catch (System.Exception ex)
+            {
+                return default(T);
+            }
+            finally { }
+        }
+
+        /// <summary>
+        /// Builds the same name as Read, so both methods must use matching FileName and
+        /// FileExtension arguments to reach the same file.
+        /// </summary>
+        public static async Task<T> ReadAsync<T>(String FileName = "", String Path = "", String FileExtension = "")
+        {
+            try
+            {
+                return String.IsNullOrEmpty(FileName) ? await BaseClass.DeserializeAsync<T>(
+                    await File.ReadAsync(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path)) :
+                    await BaseClass.DeserializeAsync<T>(await File.ReadAsync(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path));
+            }
+            catch (System.Exception ex)
+            {
+                return default(T);
+            }
+            finally { }
+        }
+
+        #endregion
+    }
+}
