@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 namespace com.galnotia.sw.core.system.io
 {
     /// <summary>
-    /// Stores one object of type T as a serialized file through File and reads it back, returning
+    /// Stores one object of type T as a serialized file through Xml and reads it back, returning
     /// false or default(T) instead of throwing.
     /// </summary>
     public class Entity : BaseClass
@@ -35,8 +35,8 @@ namespace com.galnotia.sw.core.system.io
                 if (Entity == null)
                     throw new System.Exception("No Entity was supplied");
 
-                return String.IsNullOrEmpty(FileName) ? File.Write(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path) :
-                    File.Write(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path);
+                return String.IsNullOrEmpty(FileName) ? Xml.Write(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path) :
+                    Xml.Write(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path);
             }
             catch (System.Exception ex)
             {
@@ -52,8 +52,8 @@ namespace com.galnotia.sw.core.system.io
                 if (Entity == null)
                     throw new System.Exception("No Entity was supplied");
 
-                return String.IsNullOrEmpty(FileName) ? await File.WriteAsync(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path) :
-                    await File.WriteAsync(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path);
+                return String.IsNullOrEmpty(FileName) ? await Xml.WriteAsync(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path) :
+                    await Xml.WriteAsync(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path);
             }
             catch (System.Exception ex)
             {
@@ -70,8 +70,8 @@ namespace com.galnotia.sw.core.system.io
         {
             try
             {
-                return String.IsNullOrEmpty(FileName) ? BaseClass.Deserialize<T>(File.Read(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path)) :
-                    BaseClass.Deserialize<T>(File.Read(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path));
+                return String.IsNullOrEmpty(FileName) ? BaseClass.Deserialize<T>(Xml.Read(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path)) :
+                    BaseClass.Deserialize<T>(Xml.Read(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path));
             }
             catch (System.Exception ex)
             {
@@ -89,8 +89,8 @@ namespace com.galnotia.sw.core.system.io
             try
             {
                 return String.IsNullOrEmpty(FileName) ? await BaseClass.DeserializeAsync<T>(
-                    await File.ReadAsync(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path)) :
-                    await BaseClass.DeserializeAsync<T>(await File.ReadAsync(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path));
+                    await Xml.ReadAsync(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path)) :
+                    await BaseClass.DeserializeAsync<T>(await Xml.ReadAsync(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path));
             }
             catch (System.Exception ex)
             {
