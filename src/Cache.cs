@@ -25,6 +25,7 @@ namespace com.galnotia.sw.core.system
 
         private Cache()
         {
+            _cache = new MemoryCache(new MemoryCacheOptions());
         }
 
         #endregion

@@ -604,8 +604,9 @@ namespace com.galnotia.sw.core.system.io
                 throw new ArgumentException("No provider specified.");
 
             // Title-cases the value so that "sftp" or "SFTP" both become "Sftp" before it is
-            // matched against the enum. Enum.TryParse also accepts numeric text such as "1".
-            Provider = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(Provider);
+            // matched against the enum; ToTitleCase leaves all-capital words alone, so the value is
+            // lowercased first. Enum.TryParse also accepts numeric text such as "1".
+            Provider = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(Provider.ToLower());
 
             if (Enum.TryParse<ProviderEnum>(Provider, out ProviderEnum Result))
                 return Result;

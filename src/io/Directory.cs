@@ -125,9 +125,9 @@ namespace com.galnotia.sw.core.system.io
                     if (Directory.Exists)
                         Directory.Delete(Recursive);
 
-                    // The DirectoryInfo keeps its cached state, so this reports the state read
-                    // before the delete rather than after it.
-                    return Directory.Exists;
+                    // Refreshed so that true means the folder is gone afterward.
+                    Directory.Refresh();
+                    return !Directory.Exists;
                 }
                 else
                     return true;

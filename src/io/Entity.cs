@@ -35,8 +35,8 @@ namespace com.galnotia.sw.core.system.io
                 if (Entity == null)
                     throw new System.Exception("No Entity was supplied");
 
-                return String.IsNullOrEmpty(FileName) ? Xml.Write(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path) :
-                    Xml.Write(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path);
+                return String.IsNullOrEmpty(FileName) ? Xml.Write(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path, false) :
+                    Xml.Write(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path, false);
             }
             catch (System.Exception ex)
             {
@@ -52,8 +52,8 @@ namespace com.galnotia.sw.core.system.io
                 if (Entity == null)
                     throw new System.Exception("No Entity was supplied");
 
-                return String.IsNullOrEmpty(FileName) ? await Xml.WriteAsync(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path) :
-                    await Xml.WriteAsync(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path);
+                return String.IsNullOrEmpty(FileName) ? await Xml.WriteAsync(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path, false) :
+                    await Xml.WriteAsync(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path, false);
             }
             catch (System.Exception ex)
             {

@@ -129,8 +129,8 @@ namespace com.galnotia.sw.core.system.io
         /// <returns>True or false in a Task</returns>
         public static async System.Threading.Tasks.Task<bool> WriteAsync(string FileName, string Content, string Path = "", bool Append = true, bool WriteLine = false, System.Text.Encoding Encoding = null)
         {
-            // Same lock name, path, encoding and error-log rules as Write. Only the stream calls
-            // are awaited.
+            // Same lock name, path, encoding and error-log rules as Write. The stream calls stay
+            // synchronous, since the mutex must be released on the thread that took it.
             System.Threading.Mutex _Mutex = null;
             
             try
@@ -155,11 +155,11 @@ namespace com.galnotia.sw.core.system.io
                     using (System.IO.StreamWriter _StreamWriter = new System.IO.StreamWriter(string.IsNullOrEmpty(Path) ? Environment.AppPath(FileName) : System.IO.Path.Combine(Path, FileName), Append, Encoding == null ? System.Text.Encoding.Unicode : Encoding))
                     {
                         _StreamWriter.AutoFlush = true;
-                        if (WriteLine) await _StreamWriter.WriteLineAsync(Content);
-                        else await _StreamWriter.WriteAsync(Content);
-                        await _StreamWriter.FlushAsync();
-                        // The flush is awaited before the mutex is released in finally, so the
-                        // next holder sees the complete content.
+                        if (WriteLine) _StreamWriter.WriteLine(Content);
+                        else _StreamWriter.Write(Content);
+                        _StreamWriter.Flush();
+                        // The flush ends before the mutex is released in finally, so the next
+                        // holder sees the complete content.
                         _StreamWriter.Close();
                     }
                 }                
@@ -290,10 +290,11 @@ namespace com.galnotia.sw.core.system.io
 
                 if(_Mutex.WaitOne())
                 {
-                    // The same encoding and BOM rules as Read apply.
+                    // The same encoding and BOM rules as Read apply, and the read stays synchronous
+                    // for the same reason as in WriteAsync.
                     using (System.IO.StreamReader _StreamReader = new System.IO.StreamReader(string.IsNullOrEmpty(Path) ? Environment.AppPath(FileName) : System.IO.Path.Combine(Path, FileName), Encoding == null ? System.Text.Encoding.Unicode : Encoding))
                     {
-                        return await _StreamReader.ReadToEndAsync();
+                        return _StreamReader.ReadToEnd();
                     }
                 }
                 return string.Empty;
