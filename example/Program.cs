@@ -7,7 +7,7 @@ using com.galnotia.sw.core.system.io;
 
 var Folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "backend-example");
 var ConnectionString = args.Length > 0 ? args[0] : "provider=local;path=" + Folder;
-com.galnotia.sw.core.system.io.Directory.Create(Folder);
+com.galnotia.sw.core.system.io.Directory.Create("backend-example", System.IO.Path.GetTempPath());
 
 var Provider = new DataProvider(ConnectionString);
 await Provider.SaveAsync("hello.txt", Encoding.UTF8.GetBytes("Hello from the file store"), "example");
