@@ -126,6 +126,8 @@ namespace BackEnd.Tests
         public void ConnectionStringParser_GetsValueOrThrows()
         {
             Assert.Equal("b", ConnectionStringParser.GetValue("Server=a;Database=b", "Database"));
+            Assert.Equal("b=c", ConnectionStringParser.GetValue("DatabaseName=a;Database=b=c", "Database"));
+            Assert.Throws<ArgumentException>(() => ConnectionStringParser.GetValue("DatabaseName=a;Database", "Database"));
             Assert.Throws<ArgumentException>(() => ConnectionStringParser.GetValue("Server=a", "Database"));
             Assert.Throws<ArgumentException>(() => ConnectionStringParser.GetValue(" ", "Server"));
         }

@@ -25,14 +25,15 @@ namespace BackEnd.Tests
 
     public class DataProviderTests
     {
-        // Capital letters for the remote providers check that the provider is title-cased.
+        // Capital letters for the remote providers check that the provider is title-cased, and
+        // the '=' in the local folder's name that a value keeps its '='.
         [Theory]
         [InlineData("local")]
         [InlineData("FTP")]
         [InlineData("SFTP")]
         public async Task DataProvider_SavesReadsAndDeletes(string Provider)
         {
-            var Local = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "backend-store-" + Guid.NewGuid().ToString("N"));
+            var Local = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "backend-store=" + Guid.NewGuid().ToString("N"));
             var Top = "t" + Guid.NewGuid().ToString("N");
             var InnerPath = Top + "/sub";
             var Store = new DataProvider(Provider == "local" ? "provider=local;path=" + Local

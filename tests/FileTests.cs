@@ -43,6 +43,12 @@ namespace BackEnd.Tests
             Assert.True(await com.galnotia.sw.core.system.io.Directory.CreateAsync("d", Folder));
             Assert.True(await com.galnotia.sw.core.system.io.Directory.DeleteAsync("d", Folder));
             Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(Folder, "d")));
+
+            // A name that holds a path separator still makes a valid lock name.
+            Assert.True(com.galnotia.sw.core.system.io.Directory.Create("e/f", Folder));
+            Assert.True(System.IO.Directory.Exists(System.IO.Path.Combine(Folder, "e", "f")));
+            Assert.True(com.galnotia.sw.core.system.io.Directory.Delete("e/f", Folder));
+            Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(Folder, "e", "f")));
         }
 
         [Fact]
@@ -72,6 +78,10 @@ namespace BackEnd.Tests
                 Assert.True(await Xml.WriteAsync("notes.txt", "four", Folder));
                 Assert.Equal(Expected += "four", await Xml.ReadAsync("notes.txt", Folder));
             }
+
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Folder, "sub"));
+            Assert.True(Xml.Write("sub/notes.txt", "five", Folder));
+            Assert.Equal("five", Xml.Read("sub/notes.txt", Folder));
         }
 
         [Fact]

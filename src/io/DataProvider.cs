@@ -616,19 +616,19 @@ namespace com.galnotia.sw.core.system.io
 
 
         /// <summary>
-        /// Matches by prefix, case-insensitively, so a key that starts another key's name would
-        /// match both. SingleOrDefault then throws on duplicates, and a value containing '=' fails
-        /// the two-part check.
+        /// Matches the text before the first '=' to the key, case-insensitively. SingleOrDefault
+        /// throws when the key is given twice, and a pair without '=' fails the two-part check;
+        /// the value keeps any further '='.
         /// </summary>
         private String ExtractValueForKey(String Key)
         {
             var FilterList = ConnectionString.Split(';');
 
-            if (!FilterList.Any(x => x.ToLowerInvariant().StartsWith(Key.ToLowerInvariant())))
+            if (!FilterList.Any(x => x.Split('=')[0].ToLowerInvariant() == Key.ToLowerInvariant()))
                 return null;
 
-            var Filter = FilterList.SingleOrDefault(x => x.ToLowerInvariant().StartsWith(Key.ToLowerInvariant()));
-            var KeyParts = Filter.Split('=');
+            var Filter = FilterList.SingleOrDefault(x => x.Split('=')[0].ToLowerInvariant() == Key.ToLowerInvariant());
+            var KeyParts = Filter.Split(new[] { '=' }, 2);
 
             if (KeyParts.Length != 2)
                 throw new ArgumentException($"Invalid {Key} formatting. Passed: {Filter}");

@@ -39,10 +39,10 @@ namespace com.galnotia.sw.core.system.io
                     throw new System.Exception("No DirectoryName received");
 
                 // The mutex name uses only the lower-cased DirectoryName, so the same name under
-                // different UnderlyingPath values shares one lock. The Global\ prefix spans all
-                // sessions on Windows.
-                try { Mutex = Mutex.OpenExisting("Global\\" + DirectoryName.ToLower() + EXT_MUTEX); }
-                catch (Exception ex) { Mutex = new Mutex(false, "Global\\" + DirectoryName.ToLower() + EXT_MUTEX); }
+                // different UnderlyingPath values shares one lock. Path separators, which a mutex
+                // name cannot hold, become '_'. The Global\ prefix spans all sessions on Windows.
+                try { Mutex = Mutex.OpenExisting("Global\\" + DirectoryName.ToLower().Replace('/', '_').Replace('\\', '_') + EXT_MUTEX); }
+                catch (Exception ex) { Mutex = new Mutex(false, "Global\\" + DirectoryName.ToLower().Replace('/', '_').Replace('\\', '_') + EXT_MUTEX); }
 
                 // WaitOne without a timeout blocks until the lock is free, and the false branch
                 // cannot be reached with an infinite wait.
@@ -114,8 +114,8 @@ namespace com.galnotia.sw.core.system.io
                 if (String.IsNullOrEmpty(DirectoryName))
                     throw new System.Exception("No DirectoryName received");
 
-                try { Mutex = Mutex.OpenExisting("Global\\" + DirectoryName.ToLower() + EXT_MUTEX); }
-                catch (Exception ex) { Mutex = new Mutex(false, "Global\\" + DirectoryName.ToLower() + EXT_MUTEX); }
+                try { Mutex = Mutex.OpenExisting("Global\\" + DirectoryName.ToLower().Replace('/', '_').Replace('\\', '_') + EXT_MUTEX); }
+                catch (Exception ex) { Mutex = new Mutex(false, "Global\\" + DirectoryName.ToLower().Replace('/', '_').Replace('\\', '_') + EXT_MUTEX); }
 
                 if (Mutex.WaitOne())
                 {

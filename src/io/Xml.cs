@@ -41,12 +41,12 @@ namespace com.galnotia.sw.core.system.io
 
                 // The lock name comes from the lowercased file name only, never the folder. For
                 // example, "Log.TXT" in any directory maps to "Global\log.txt.file.mutex", so
-                // files with the same name share one lock. The "Global\" prefix makes the name
-                // visible to processes in other sessions.
+                // files with the same name share one lock; path separators in the name become '_'.
+                // The "Global\" prefix makes the name visible to processes in other sessions.
                 try
                 {
                     //Named global mutex to be accessible for other processes
-                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower() + ".file.mutex");                    
+                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");                    
                 }
                 catch(System.Exception)
                 {                    
@@ -54,7 +54,7 @@ namespace com.galnotia.sw.core.system.io
                     // ownership. If another process creates the same name in between, this
                     // constructor opens that existing mutex, so both processes still share one
                     // lock.
-                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower() + ".file.mutex");    
+                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");    
                 }
 
                 // There is no timeout, so this blocks until every other holder of the name
@@ -113,7 +113,7 @@ namespace com.galnotia.sw.core.system.io
             {
                 // This runs on every exit path, including after the return value is set, so the
                 // lock is released after both success and failure.
-                if(_Mutex != null) _Mutex.ReleaseMutex();
+                if(_Mutex != null) { _Mutex.ReleaseMutex(); _Mutex.Dispose(); }
             }
         }
 
@@ -141,11 +141,11 @@ namespace com.galnotia.sw.core.system.io
                 try
                 {
                     //Named global mutex to be accessible for other processes
-                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower() + ".file.mutex");                    
+                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");                    
                 }
                 catch(System.Exception)
                 {                    
-                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower() + ".file.mutex");    
+                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");    
                 }
 
                 // WaitOne is synchronous, so the calling thread blocks while another holder keeps
@@ -195,7 +195,7 @@ namespace com.galnotia.sw.core.system.io
             }
             finally
             {
-                if(_Mutex != null) _Mutex.ReleaseMutex();
+                if(_Mutex != null) { _Mutex.ReleaseMutex(); _Mutex.Dispose(); }
             }
         }
         #endregion Write methods
@@ -228,11 +228,11 @@ namespace com.galnotia.sw.core.system.io
                 try
                 {
                     //Named global mutex to be accessible for other processes
-                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower() + ".file.mutex");                    
+                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");                    
                 }
                 catch(System.Exception)
                 {                    
-                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower() + ".file.mutex");    
+                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");    
                 }
 
                 // Same lock as Write, so a read never runs during a write to the same file name
@@ -255,7 +255,7 @@ namespace com.galnotia.sw.core.system.io
             }
              finally
             {
-                if(_Mutex != null) _Mutex.ReleaseMutex();
+                if(_Mutex != null) { _Mutex.ReleaseMutex(); _Mutex.Dispose(); }
             }
         }
 
@@ -281,11 +281,11 @@ namespace com.galnotia.sw.core.system.io
                 try
                 {
                     //Named global mutex to be accessible for other processes
-                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower() + ".file.mutex");                    
+                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");                    
                 }
                 catch(System.Exception)
                 {                    
-                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower() + ".file.mutex");    
+                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");    
                 }
 
                 if(_Mutex.WaitOne())
@@ -305,7 +305,7 @@ namespace com.galnotia.sw.core.system.io
             }
              finally
             {
-                if(_Mutex != null) _Mutex.ReleaseMutex();
+                if(_Mutex != null) { _Mutex.ReleaseMutex(); _Mutex.Dispose(); }
             }
         }
         #endregion Read methods (Normal and Async)
