@@ -30,6 +30,12 @@ namespace com.galnotia.sw.core.system.io
         #endregion
         #region Methods
 
+        /// <summary>
+        /// Path separators, which a mutex name cannot hold, become '_'. The Global\ prefix spans
+        /// all sessions on Windows.
+        /// </summary>
+        private static String MutexName(String DirectoryName) => "Global\\" + DirectoryName.ToLower().Replace('/', '_').Replace('\\', '_') + EXT_MUTEX;
+
         public static bool Create(String DirectoryName, String UnderlyingPath = "")
         {
             Mutex Mutex = null;
@@ -39,10 +45,9 @@ namespace com.galnotia.sw.core.system.io
                     throw new System.Exception("No DirectoryName received");
 
                 // The mutex name uses only the lower-cased DirectoryName, so the same name under
-                // different UnderlyingPath values shares one lock. Path separators, which a mutex
-                // name cannot hold, become '_'. The Global\ prefix spans all sessions on Windows.
-                try { Mutex = Mutex.OpenExisting("Global\\" + DirectoryName.ToLower().Replace('/', '_').Replace('\\', '_') + EXT_MUTEX); }
-                catch (Exception ex) { Mutex = new Mutex(false, "Global\\" + DirectoryName.ToLower().Replace('/', '_').Replace('\\', '_') + EXT_MUTEX); }
+                // different UnderlyingPath values shares one lock.
+                try { Mutex = Mutex.OpenExisting(MutexName(DirectoryName)); }
+                catch (Exception ex) { Mutex = new Mutex(false, MutexName(DirectoryName)); }
 
                 // WaitOne without a timeout blocks until the lock is free, and the false branch
                 // cannot be reached with an infinite wait.
@@ -114,8 +119,8 @@ namespace com.galnotia.sw.core.system.io
                 if (String.IsNullOrEmpty(DirectoryName))
                     throw new System.Exception("No DirectoryName received");
 
-                try { Mutex = Mutex.OpenExisting("Global\\" + DirectoryName.ToLower().Replace('/', '_').Replace('\\', '_') + EXT_MUTEX); }
-                catch (Exception ex) { Mutex = new Mutex(false, "Global\\" + DirectoryName.ToLower().Replace('/', '_').Replace('\\', '_') + EXT_MUTEX); }
+                try { Mutex = Mutex.OpenExisting(MutexName(DirectoryName)); }
+                catch (Exception ex) { Mutex = new Mutex(false, MutexName(DirectoryName)); }
 
                 if (Mutex.WaitOne())
                 {

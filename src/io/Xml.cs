@@ -14,6 +14,12 @@ namespace com.galnotia.sw.core.system.io
         }
 
         #endregion Constructor
+
+        /// <summary>
+        /// Lock name of a file name, shared by every read and write of it; path separators, which
+        /// a mutex name cannot hold, become '_'.
+        /// </summary>
+        private static string MutexName(string FileName) => "Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex";
    
         #region Write methods
         /// <summary>
@@ -41,12 +47,12 @@ namespace com.galnotia.sw.core.system.io
 
                 // The lock name comes from the lowercased file name only, never the folder. For
                 // example, "Log.TXT" in any directory maps to "Global\log.txt.file.mutex", so
-                // files with the same name share one lock; path separators in the name become '_'.
-                // The "Global\" prefix makes the name visible to processes in other sessions.
+                // files with the same name share one lock. The "Global\" prefix makes the name
+                // visible to processes in other sessions.
                 try
                 {
                     //Named global mutex to be accessible for other processes
-                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");                    
+                    _Mutex = System.Threading.Mutex.OpenExisting(MutexName(FileName));                    
                 }
                 catch(System.Exception)
                 {                    
@@ -54,7 +60,7 @@ namespace com.galnotia.sw.core.system.io
                     // ownership. If another process creates the same name in between, this
                     // constructor opens that existing mutex, so both processes still share one
                     // lock.
-                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");    
+                    _Mutex = new System.Threading.Mutex(false, MutexName(FileName));    
                 }
 
                 // There is no timeout, so this blocks until every other holder of the name
@@ -141,11 +147,11 @@ namespace com.galnotia.sw.core.system.io
                 try
                 {
                     //Named global mutex to be accessible for other processes
-                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");                    
+                    _Mutex = System.Threading.Mutex.OpenExisting(MutexName(FileName));                    
                 }
                 catch(System.Exception)
                 {                    
-                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");    
+                    _Mutex = new System.Threading.Mutex(false, MutexName(FileName));    
                 }
 
                 // WaitOne is synchronous, so the calling thread blocks while another holder keeps
@@ -228,11 +234,11 @@ namespace com.galnotia.sw.core.system.io
                 try
                 {
                     //Named global mutex to be accessible for other processes
-                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");                    
+                    _Mutex = System.Threading.Mutex.OpenExisting(MutexName(FileName));                    
                 }
                 catch(System.Exception)
                 {                    
-                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");    
+                    _Mutex = new System.Threading.Mutex(false, MutexName(FileName));    
                 }
 
                 // Same lock as Write, so a read never runs during a write to the same file name
@@ -281,11 +287,11 @@ namespace com.galnotia.sw.core.system.io
                 try
                 {
                     //Named global mutex to be accessible for other processes
-                    _Mutex = System.Threading.Mutex.OpenExisting("Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");                    
+                    _Mutex = System.Threading.Mutex.OpenExisting(MutexName(FileName));                    
                 }
                 catch(System.Exception)
                 {                    
-                    _Mutex = new System.Threading.Mutex(false, "Global\\" + FileName.ToLower().Replace('/', '_').Replace('\\', '_') + ".file.mutex");    
+                    _Mutex = new System.Threading.Mutex(false, MutexName(FileName));    
                 }
 
                 if(_Mutex.WaitOne())
