@@ -20,7 +20,7 @@ namespace com.galnotia.sw.core.system.io
         public Directory()
         {
             try { }
-            catch (Exception ex) { }
+            catch (Exception) { }
             finally { }
         }
 
@@ -47,7 +47,7 @@ namespace com.galnotia.sw.core.system.io
                 // The mutex name uses only the lower-cased DirectoryName, so the same name under
                 // different UnderlyingPath values shares one lock.
                 try { Mutex = Mutex.OpenExisting(MutexName(DirectoryName)); }
-                catch (Exception ex) { Mutex = new Mutex(false, MutexName(DirectoryName)); }
+                catch (Exception) { Mutex = new Mutex(false, MutexName(DirectoryName)); }
 
                 // WaitOne without a timeout blocks until the lock is free, and the false branch
                 // cannot be reached with an infinite wait.
@@ -62,7 +62,7 @@ namespace com.galnotia.sw.core.system.io
                 else
                     return true;
             }
-            catch (System.Exception exx)
+            catch (System.Exception ex)
             {
                 // Every exception, including an empty name, is appended to this log, and the
                 // method returns false.
@@ -73,11 +73,11 @@ namespace com.galnotia.sw.core.system.io
                     sw.WriteLine("CLASS          : Directory()");
                     sw.WriteLine("METHOD         : Create(String DirectoryName, String UnderlyingPath = \"\")");
                     sw.WriteLine("TIMESTAMP UTC  : " + DateTime.UtcNow.ToString());
-                    sw.WriteLine("ERROR MSG      : " + exx.Message);
+                    sw.WriteLine("ERROR MSG      : " + ex.Message);
                     sw.WriteLine("ERROR STACK    :");
                     sw.WriteLine("- - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - -");
                     sw.WriteLine("");
-                    sw.WriteLine(exx.ToString());
+                    sw.WriteLine(ex.ToString());
                     sw.WriteLine("");
                     sw.WriteLine("- - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - -");
                     sw.WriteLine("END OF ERROR");
@@ -120,7 +120,7 @@ namespace com.galnotia.sw.core.system.io
                     throw new System.Exception("No DirectoryName received");
 
                 try { Mutex = Mutex.OpenExisting(MutexName(DirectoryName)); }
-                catch (Exception ex) { Mutex = new Mutex(false, MutexName(DirectoryName)); }
+                catch (Exception) { Mutex = new Mutex(false, MutexName(DirectoryName)); }
 
                 if (Mutex.WaitOne())
                 {
@@ -137,7 +137,7 @@ namespace com.galnotia.sw.core.system.io
                 else
                     return true;
             }
-            catch (System.Exception exx)
+            catch (System.Exception ex)
             {
                 using (StreamWriter sw = new StreamWriter(Environment.AppPath("com.galnotia.sw.atomicerror.log"), true))
                 {
@@ -146,11 +146,11 @@ namespace com.galnotia.sw.core.system.io
                     sw.WriteLine("CLASS          : Directory()");
                     sw.WriteLine("METHOD         : Delete(String DirectoryName, String UnderlyingPath = \"\", Boolean Recursive = true)");
                     sw.WriteLine("TIMESTAMP UTC  : " + DateTime.UtcNow.ToString());
-                    sw.WriteLine("ERROR MSG      : " + exx.Message);
+                    sw.WriteLine("ERROR MSG      : " + ex.Message);
                     sw.WriteLine("ERROR STACK    :");
                     sw.WriteLine("- - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - -");
                     sw.WriteLine("");
-                    sw.WriteLine(exx.ToString());
+                    sw.WriteLine(ex.ToString());
                     sw.WriteLine("");
                     sw.WriteLine("- - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - -");
                     sw.WriteLine("END OF ERROR");

@@ -14,7 +14,7 @@ namespace com.galnotia.sw.core.system.io
         public Entity()
         {
             try { }
-            catch (Exception ex) { }
+            catch (Exception) { }
             finally { }
         }
 
@@ -38,7 +38,7 @@ namespace com.galnotia.sw.core.system.io
                 return String.IsNullOrEmpty(FileName) ? Xml.Write(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path, false) :
                     Xml.Write(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), BaseClass.Serialize(Entity), Path, false);
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -55,7 +55,7 @@ namespace com.galnotia.sw.core.system.io
                 return String.IsNullOrEmpty(FileName) ? await Xml.WriteAsync(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path, false) :
                     await Xml.WriteAsync(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), await BaseClass.SerializeAsync(Entity), Path, false);
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -73,7 +73,7 @@ namespace com.galnotia.sw.core.system.io
                 return String.IsNullOrEmpty(FileName) ? BaseClass.Deserialize<T>(Xml.Read(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path)) :
                     BaseClass.Deserialize<T>(Xml.Read(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path));
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 return default(T);
             }
@@ -92,7 +92,7 @@ namespace com.galnotia.sw.core.system.io
                     await Xml.ReadAsync(typeof(T).FullName.ToLower() + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path)) :
                     await BaseClass.DeserializeAsync<T>(await Xml.ReadAsync(FileName + (String.IsNullOrWhiteSpace(FileExtension) ? ".ajson" : "." + FileExtension), Path));
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 return default(T);
             }
