@@ -23,17 +23,17 @@ namespace com.galnotia.sw.core.system.data
             string[] pairs = connectionString.Split(';');
 
             // Search value for key string
-            System.Collections.Generic.IEnumerable<string> value = pairs.Where(x => x.StartsWith(key + "="));
+            System.Collections.Generic.IEnumerable<string> matches = pairs.Where(x => x.StartsWith(key + "="));
 
             // Check the key is present
-            if (value == null || !value.Any()) throw new System.ArgumentException(string.Format("Connection string doesn't contain a {0} property.", key));
+            if (matches == null || !matches.Any()) throw new System.ArgumentException(string.Format("Connection string doesn't contain a {0} property.", key));
 
             // Extract value string (Split again on '=' and return second string)
-            string temp = pairs.SingleOrDefault(x => x.StartsWith(key + "="));
+            string pair = pairs.SingleOrDefault(x => x.StartsWith(key + "="));
             // This returns all the text after the first '='. For example, key "Database" in
             // "Server=a;Database=b=c" gives "b=c". A key matches only a pair that names it, and
             // the same key given twice makes SingleOrDefault throw InvalidOperationException.
-            return temp.Split(new[] { '=' }, 2)[1];
+            return pair.Split(new[] { '=' }, 2)[1];
         }
         #endregion            
     }
